@@ -14,9 +14,9 @@ public class MenuSelection : MonoBehaviour
         string[] joysticks = Input.GetJoystickNames();
         // Player 0 uses a joystick as soon as one is connected; player 1 gets one only when there
         // are at least two.
-        StaticClass.inputType0 = joysticks.Length == 0 ? InputType.Keyboard : InputType.Joystick;
+        StaticClass.inputType0 = joysticks.Length == 0 ? InputType.Keyboard : InputType.Controller;
         // With exactly one pad, player 0 takes it and player 1 falls back to the keyboard.
-        StaticClass.inputType1 = joysticks.Length > 1 ? InputType.Joystick : InputType.Keyboard;
+        StaticClass.inputType1 = joysticks.Length > 1 ? InputType.Controller : InputType.Keyboard;
     }
     public void PlayButton()
     {
