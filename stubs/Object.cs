@@ -16,7 +16,7 @@ namespace UnityEngine
         [NonSerialized] internal readonly int id = ++lastId;
         [NonSerialized] internal bool destroyed;
 
-        public string name { get; set; }
+        public virtual string name { get; set; }
 
         public static bool operator ==(Object a, Object b)
         {
@@ -166,6 +166,12 @@ namespace UnityEngine
     public class Component : Object
     {
         public GameObject gameObject { get; internal set; }
+
+        public override string name
+        {
+            get => gameObject.name;
+            set => gameObject.name = value;
+        }
 
         public Transform transform => gameObject.transform;
 
