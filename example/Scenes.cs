@@ -251,7 +251,7 @@ public static class Scenes
         for (int i = 0; i < 3; i++)
         {
             layers[i] = Obj("Layer" + i);
-            Zone("End", layers[i].transform, 40).AddComponent<EndTutorial>();
+            Zone("End", layers[i].transform, 60).AddComponent<EndTutorial>();
         }
         GameObject camera = NewCamera();
         if (!twoPlayers)

@@ -92,8 +92,6 @@ namespace UnityEngine
             EngineHost.Register(this);
         }
 
-        public bool activeSelf => active;
-
         /// <summary>
         /// Live: this object and all its parents are active.
         /// </summary>

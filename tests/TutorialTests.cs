@@ -68,13 +68,23 @@ public class TutorialTests : Harness
         Run();
         Assert.Equal("player0rail2", Layer(Find("Player0")));
         Assert.Equal("player1rail0", Layer(Find("Player1")));
+        Run(10);
+        Key(KeyCode.RightArrow);
+        RunUntil(() => Find("Player1").transform.position.x > 9.6f);
+        Key(KeyCode.RightArrow);
+        Run();
+        Assert.Equal(1, Count("sound: hit"));
         RunUntil(() => Find("KeyboardBackgroundP1") != null, 200);
         Assert.NotNull(Find("KeyboardBackgroundP2"));
+        RunUntil(() => Find("Player1").transform.position.x > 10.6f);
+        Key(KeyCode.LeftArrow);
         RunUntil(() => Find("KeyboardKeyP1") != null && Find("KeyboardKeyP2") != null, 30);
 
-        Get<PlayerMovement>("Player1").TakeObstacle(ObstacleType.Container);
-        Assert.Null(Find("Player1"));
+        // Recovering from the refused change, Player1 dies at the barrier on rail 0 and comes
+        // back before the End.
+        RunUntil(() => Find("Player1") == null, 50);
         RunUntil(() => Find("Player1") != null, 260);
+        Assert.Equal("TwoPlayersTutorialScene", Scene);
         Assert.Equal("player1rail2", Layer(Find("Player1")));
 
         Get<PlayerMovement>("Player1").TakeObstacle(ObstacleType.Container);
@@ -82,6 +92,6 @@ public class TutorialTests : Harness
         Run();
         Assert.Equal("TwoPlayersTutorialScene", Scene);
         Assert.True(Find("Player0").transform.position.x < 1);
-        RunUntil(() => Scene == "TransitionScene", 500);
+        RunUntil(() => Scene == "TransitionScene", 700);
     }
 }
