@@ -43,7 +43,6 @@ namespace UnityEngine
     public class Collider2D : Component
     {
         public bool isTrigger;
-        public Vector2 offset;
 
         public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
     }
@@ -53,15 +52,14 @@ namespace UnityEngine
         public Vector2 size = new Vector2(1, 1);
 
         /// <summary>
-        /// In world units: position, offset and scale.
+        /// In world units: position and scale.
         /// </summary>
         public override Bounds bounds
         {
             get
             {
                 Vector3 s = transform.lossyScale;
-                return new Bounds(transform.position + Vector3.Scale(offset, s),
-                    new Vector3(Math.Abs(size.x * s.x), Math.Abs(size.y * s.y), 0));
+                return new Bounds(transform.position, new Vector3(Math.Abs(size.x * s.x), Math.Abs(size.y * s.y), 0));
             }
         }
     }
