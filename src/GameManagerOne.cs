@@ -109,4 +109,9 @@ public class GameManagerOne : MonoBehaviour, GameManagerInterface
         StaticClass.score = score;
         SceneManager.LoadScene("GameWonScene");
     }
+
+    private void OnDestroy()
+    {
+        gameWonEvent.OnEventRaised -= OnGameWon;
+    }
 }

@@ -141,8 +141,7 @@ public class GameManagerTwo : MonoBehaviour, GameManagerInterface
         playerZeroDied = false;
         playerOneDied = false;
 
-        // Subscribed to a shared asset and never removed, so the handler stays on it after the
-        // scene unloads.
+        // Subscribed to a shared asset; OnDestroy removes it when the scene unloads.
         gameWonEvent.OnEventRaised += this.OnGameWon;
 
         player0AnimatorController = player0.GetComponent<Animator>();
@@ -408,4 +407,11 @@ public class GameManagerTwo : MonoBehaviour, GameManagerInterface
         SceneManager.LoadScene("GameWonScene");
     }
 
+    /// <summary>
+    /// Unsubscribes from the shared game-won event, so it no longer reaches this destroyed manager
+    /// </summary>
+    private void OnDestroy()
+    {
+        gameWonEvent.OnEventRaised -= this.OnGameWon;
+    }
 }

@@ -14,11 +14,11 @@ namespace UnityEngine.SceneManagement
     public static class SceneManager
     {
         /// <summary>
-        /// Takes effect at the end of the frame.
+        /// Takes effect at the end of the frame; each call is one load, in the order of the calls.
         /// </summary>
         public static void LoadScene(string sceneName)
         {
-            EngineHost.pendingScene = sceneName;
+            EngineHost.pendingScenes.Add(sceneName);
         }
 
         public static Scene GetActiveScene()

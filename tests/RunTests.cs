@@ -196,4 +196,22 @@ public class RunTests : Harness
         Assert.Equal(manager.score, StaticClass.score);
         Assert.Equal("You won", Text("Title"));
     }
+
+    [Fact]
+    public void AWinAfterGamesLeftThroughThePauseMenuLoadsTheWonSceneOnce()
+    {
+        World(false);
+        OnePlayer();
+        Key(KeyCode.Escape);
+        Click("Exit", "TwoPlayers", "Play", "Play");
+        Assert.Equal("TwoPlayersScene", Scene);
+        Key(KeyCode.Escape);
+        Click("Exit", "OnePlayer", "Play", "Play");
+        Assert.Equal("OnePlayerScene", Scene);
+        int loads = 0;
+        EngineHost.SceneLoaded += name => loads += name == "GameWonScene" ? 1 : 0;
+        RunUntil(() => Scene == "GameWonScene", 1600);
+        Run();
+        Assert.Equal(1, loads);
+    }
 }
