@@ -54,9 +54,12 @@ public class CameraShake : MonoBehaviour
     {
         shakeDuration = _shakeDuration;
         shakeAmount = _shakeAmount;
+        // A shake started during another shake keeps that shake's rest point.
+        if (!isShaking)
+        {
+            originalPos = transform.localPosition;
+        }
         isShaking = true;
-        // A shake started during another shake records the shaken position as its rest point.
-        originalPos = transform.localPosition;
         duration = shakeDuration;
     }
 }

@@ -202,7 +202,7 @@ public class WorldGenerator : MonoBehaviour
             // prefab's pivot is.
             float yPos = GetRailY(i) - size.y / 2 - center.y;
             rail1.transform.localScale = Vector3.Scale(rail1.transform.localScale, new Vector3(railsNb, 1, 1));
-            rail1.transform.position = new Vector3(xMin - bordersDrawDistance + (length / 2), yPos, i);
+            rail1.transform.position = new Vector3(xMin + (length / 2), yPos, i);
             rail1.layer = wallLayer;
             rail1.transform.SetParent(railForGroup.transform);
 
@@ -1146,7 +1146,7 @@ public class WorldGenerator : MonoBehaviour
             {
                 randomPiecePtn = UnityEngine.Random.Range(0, patternNb);
                 verified = true;
-                for (int i = indexes.Count - 1; i > 0 && i > indexes.Count - diversity - 1; i--)
+                for (int i = indexes.Count - 1; i >= 0 && i > indexes.Count - diversity - 1; i--)
                 {
                     if (randomPiecePtn == indexes[i])
                     {
