@@ -196,15 +196,15 @@ public class WorldGenerator : MonoBehaviour
             railForGroup.layer = wallLayer;
             // A single copy keeps the collider, loses its sprite, and is stretched to cover all
             // tiles. This gives each rail one continuous collider instead of many seams.
-            GameObject rail1 = Instantiate(config.rails[i], Vector3.zero, Quaternion.identity);
-            Utils.Destroy(rail1.GetComponent<SpriteRenderer>());
+            GameObject railCollider = Instantiate(config.rails[i], Vector3.zero, Quaternion.identity);
+            Utils.Destroy(railCollider.GetComponent<SpriteRenderer>());
             // This offset places the top of the collider exactly at the rail's Y, whatever the
             // prefab's pivot is.
             float yPos = GetRailY(i) - size.y / 2 - center.y;
-            rail1.transform.localScale = Vector3.Scale(rail1.transform.localScale, new Vector3(railsNb, 1, 1));
-            rail1.transform.position = new Vector3(xMin + (length / 2), yPos, i);
-            rail1.layer = wallLayer;
-            rail1.transform.SetParent(railForGroup.transform);
+            railCollider.transform.localScale = Vector3.Scale(railCollider.transform.localScale, new Vector3(railsNb, 1, 1));
+            railCollider.transform.position = new Vector3(xMin + (length / 2), yPos, i);
+            railCollider.layer = wallLayer;
+            railCollider.transform.SetParent(railForGroup.transform);
 
             int invisibleColliderLayer = Layers.GetLayer(LayerType.Walkable, i);
             // The visible tiles have their colliders removed, so the stretched copy above is the
@@ -851,9 +851,9 @@ public class WorldGenerator : MonoBehaviour
                     obsType != ObstacleType.Container &&
                     obsType != ObstacleType.ContainerRamp)
                 {
-                    int containerIndex = ChooseRandomObstacleOfType(obsType);
+                    int obstacleIndex = ChooseRandomObstacleOfType(obsType);
 
-                    Obstacle obstacle = config.obstacles[containerIndex].obstacle;
+                    Obstacle obstacle = config.obstacles[obstacleIndex].obstacle;
                     // The column index doubles as the X offset, one world unit per grid cell.
                     GenerateObject(obstacle, j, i, obstacles.transform, false);
                 }
@@ -1053,15 +1053,15 @@ public class WorldGenerator : MonoBehaviour
         }
         List<PropPattern> backgroundPatterns = new List<PropPattern>();
         List<PropPattern> foregroundPatterns = new List<PropPattern>();
-        foreach(PropPattern proplPattern in config.propPatterns)
+        foreach(PropPattern propPattern in config.propPatterns)
         {
-            if(proplPattern.propType == PropType.Background)
+            if(propPattern.propType == PropType.Background)
             {
-                backgroundPatterns.Add(proplPattern);
+                backgroundPatterns.Add(propPattern);
             }
             else
             {
-                foregroundPatterns.Add(proplPattern);
+                foregroundPatterns.Add(propPattern);
             }
         }
         GenerateBackgroundProps(backgroundPatterns);
@@ -1108,7 +1108,7 @@ public class WorldGenerator : MonoBehaviour
             if (UnityEngine.Random.Range(0f, 1f) < config.foregroundPropsSaturation)
             {
                 SpriteLayerType layerType = SpriteLayerType.ForegroundProps;
-                float jitter = 0 + UnityEngine.Random.Range(-amplitude, amplitude);
+                float jitter = UnityEngine.Random.Range(-amplitude, amplitude);
                 float yOffset = (pattern.yOffset) + (jitter / 2f);
                 Vector3 pos = new Vector3(currentPos, yOffset, jitter);
                 GameObject obj = Instantiate(pattern.prefab, pos, Quaternion.identity, propGroup.transform);
