@@ -12,7 +12,7 @@ public class PlayerMovementParameters : ScriptableObject
     [Header("Movement")]
     public float jumpHeight = 3.0f;
     /// <summary>
-    /// Never used here; the value feeding currentSpeed is initialSpeed.
+    /// The speed a player starts with: PlayerMovement sets currentSpeed to it in Start.
     /// </summary>
     public float initialSpeed = 5f;
     [Min(0)]
